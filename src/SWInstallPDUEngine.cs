@@ -116,10 +116,8 @@ namespace IXVEVO.PDUObjects.CSI
         public override ReturnStatusType PrepareToInstall()
         {
             m_logger.LogInfo("Entry.");
-            // The result starts as FinishedFailWarning and only changes once an action runs or is
-            // skipped. If PDUList is null, or no PDU has any PrepareToInstall actions, the method
-            // returns FinishedFailWarning, not success.
-            ReturnStatusType retEnum = ReturnStatusType.FinishedFailWarning;
+            // A pass with nothing to do, or a null PDUList, reports success.
+            ReturnStatusType retEnum = ReturnStatusType.FinishedSuccess;
             bool noncritical_failure_observed = false;
             try
             {
@@ -153,9 +151,8 @@ namespace IXVEVO.PDUObjects.CSI
                                         ReturnStatusType actionReturn = ProcessAction(action, sed, pdu.PDUDataPath,
                                                                                       isCritical);
 
-                                        // retEnum carries over from one PDU to the next. The check
-                                        // after this loop therefore sees the last action result,
-                                        // which can come from an earlier PDU's actions.
+                                        // A non-critical PDU's failure leaves FinishedFailWarning
+                                        // here, so the next PDU is judged by its own actions.
                                         if (actionReturn.Equals(ReturnStatusType.FinishedSuccess))
                                         {
                                             retEnum = actionReturn;
@@ -204,6 +201,7 @@ namespace IXVEVO.PDUObjects.CSI
                                     // For a non-critical PDU, processing moves on to the next PDU.
                                     // The flag makes sure the final result is FinishedFailWarning.
                                     noncritical_failure_observed = true;
+                                    retEnum = ReturnStatusType.FinishedFailWarning;
                                 }
                             }
                         }
@@ -220,10 +218,9 @@ namespace IXVEVO.PDUObjects.CSI
                 retEnum = ReturnStatusType.FinishedFailError;
             }
 
-            // A non-critical failure anywhere in the pass forces the result to
-            // FinishedFailWarning. This replaces whatever retEnum holds at this point, including
-            // FinishedFailError from a critical break or a caught exception.
-            if (noncritical_failure_observed)
+            // A non-critical failure anywhere in the pass makes the result FinishedFailWarning,
+            // unless a critical break or a caught exception left FinishedFailError.
+            if (noncritical_failure_observed && !retEnum.Equals(ReturnStatusType.FinishedFailError))
                 retEnum = ReturnStatusType.FinishedFailWarning;
 
             m_logger.LogInfo("Returning: " + retEnum);
@@ -719,6 +716,10 @@ namespace IXVEVO.PDUObjects.CSI
                 case PDUEngineActionType.Service:
                     m_logger.LogInfo("Service action received.");
                     actionStatus = HandleServiceAction(action.ServiceName, action.ServiceCommand);
+                    break;
+                case PDUEngineActionType.DeviceQuery:
+                    m_logger.LogInfo("DeviceQuery action received.");
+                    actionStatus = HandleDeviceQueryAction();
                     break;
                 default:
                     // An action type this engine does not handle counts as a failure. In Install

@@ -1,0 +1,12 @@
+namespace IXVEVO.CommonTypes.CSI
+{
+    /// <summary>
+    /// What an msiexec run answered.
+    /// </summary>
+    public enum MSIReturnStatusType
+    {
+        Success,
+        SuccessRebootRequired,
+        Error
+    }
+}
