@@ -23,7 +23,7 @@ namespace IXVEVO.CommonTools.CSI
 
         public void Start()
         {
-            var startInfo = new ProcessStartInfo(m_command, m_arguments ?? string.Empty) { UseShellExecute = false };
+            var startInfo = new ProcessStartInfo(m_command, m_arguments) { UseShellExecute = false };
             if (!string.IsNullOrEmpty(m_path))
             {
                 startInfo.WorkingDirectory = m_path;
