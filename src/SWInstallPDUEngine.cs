@@ -1282,13 +1282,13 @@ namespace IXVEVO.PDUObjects.CSI
                                 m_logger.LogInfo("   ModelID = " + queryData.MakeAndModel);
                                 if (commandLineItem.ValueRequiresQuotes.Equals(true))
                                 {
-                                    m_logger.LogInfo("   ModelID Parameter = " + commandLineItem.CommandLineParameter + " \"" + queryData.ProductNumber + "\"");
-                                    arguments = arguments + commandLineItem.CommandLineParameter + " \"" + queryData.ProductNumber + "\" ";
+                                    m_logger.LogInfo("   ModelID Parameter = " + commandLineItem.CommandLineParameter + " \"" + queryData.MakeAndModel + "\"");
+                                    arguments = arguments + commandLineItem.CommandLineParameter + " \"" + queryData.MakeAndModel + "\" ";
                                 }
                                 else
                                 {
-                                    m_logger.LogInfo("   ModelID Parameter = " + commandLineItem.CommandLineParameter + " " + queryData.ProductNumber);
-                                    arguments = arguments + commandLineItem.CommandLineParameter + " " + queryData.ProductNumber + " ";
+                                    m_logger.LogInfo("   ModelID Parameter = " + commandLineItem.CommandLineParameter + " " + queryData.MakeAndModel);
+                                    arguments = arguments + commandLineItem.CommandLineParameter + " " + queryData.MakeAndModel + " ";
                                 }
                                 break;
                             case "MakeAndModel":
@@ -1603,7 +1603,7 @@ namespace IXVEVO.PDUObjects.CSI
                     }
 
                 case ShortcutDestinationType.AllUsersDesktop:
-                    return System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
+                    return System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDesktopDirectory);
 
                 default:
                     m_logger.LogError("Invalid value in XML for shortcutDestination: " + shortcutDestination);
