@@ -14,7 +14,7 @@ namespace IXVEVO.PDUObjects.CSI
     /// </summary>
     public class SWInstallPDUEngine : InstallPDUEngine
     {
-        private readonly IRegistryManipulator _mRegistryManipulator;
+        private readonly IRegistryManipulator m_registryManipulator;
         private readonly IFileManipulator m_fileManipulator;
         private readonly IProcessStart m_processStart;
         private readonly IShortcut m_shortcut;
@@ -33,7 +33,7 @@ namespace IXVEVO.PDUObjects.CSI
         public SWInstallPDUEngine(ILogger logger, IProcessStart processStart, IFileManipulator fileManipulator, IRegistryManipulator registryManipulator, IInstallerConfig installerConfig, IPDUProvider pduProvider, IShortcut shortcut, IStringLookup stringLookup, IMSIExecWrapper msiExecWrapper, IInstallData installData, ILocalizationInfo localizationInfo, IUserErrors userErrors, IDeviceQuery deviceQuery, IServiceManipulator serviceManipulator)
             : base(logger, installerConfig, pduProvider, serviceManipulator)
         {
-            _mRegistryManipulator = registryManipulator;
+            m_registryManipulator = registryManipulator;
             m_processStart = processStart;
             m_fileManipulator = fileManipulator;
             m_shortcut = shortcut;
@@ -927,7 +927,7 @@ namespace IXVEVO.PDUObjects.CSI
             }
             else
             {
-                retEnum = _mRegistryManipulator.DeleteARP(arpKeyToUse);
+                retEnum = m_registryManipulator.DeleteARP(arpKeyToUse);
 
                 //Since DeleteARP may be called by preinstall, we can't fail if the key doesn't exist.
                 if (retEnum.Equals(ReturnStatusType.FinishedFailWarning))
@@ -1022,7 +1022,7 @@ namespace IXVEVO.PDUObjects.CSI
                 if (setupExeString != null && setupExeString.Length > 0 &&
                     uninstallCommandLine != null && uninstallCommandLine.Length > 0)
                 {
-                    retEnum = _mRegistryManipulator.CreateARP(arpKeyToUse, arpDisplayNameToUse,
+                    retEnum = m_registryManipulator.CreateARP(arpKeyToUse, arpDisplayNameToUse,
                                                               setupExeString, uninstallCommandLine, publisherToUse);
                 }
                 else
