@@ -118,7 +118,7 @@ namespace IXVEVO.PDUObjects.CSI
             m_logger.LogInfo("Entry.");
             // A pass with nothing to do, or a null PDUList, reports success.
             ReturnStatusType retEnum = ReturnStatusType.FinishedSuccess;
-            bool noncritical_failure_observed = false;
+            bool nonCriticalFailureObserved = false;
             try
             {
 
@@ -200,7 +200,7 @@ namespace IXVEVO.PDUObjects.CSI
                                     m_logger.LogInfo("FailWarning will being returned after other actions have finished.");
                                     // For a non-critical PDU, processing moves on to the next PDU.
                                     // The flag makes sure the final result is FinishedFailWarning.
-                                    noncritical_failure_observed = true;
+                                    nonCriticalFailureObserved = true;
                                     retEnum = ReturnStatusType.FinishedFailWarning;
                                 }
                             }
@@ -220,7 +220,7 @@ namespace IXVEVO.PDUObjects.CSI
 
             // A non-critical failure anywhere in the pass makes the result FinishedFailWarning,
             // unless a critical break or a caught exception left FinishedFailError.
-            if (noncritical_failure_observed && !retEnum.Equals(ReturnStatusType.FinishedFailError))
+            if (nonCriticalFailureObserved && !retEnum.Equals(ReturnStatusType.FinishedFailError))
                 retEnum = ReturnStatusType.FinishedFailWarning;
 
             m_logger.LogInfo("Returning: " + retEnum);
@@ -233,7 +233,7 @@ namespace IXVEVO.PDUObjects.CSI
             // Unlike PrepareToInstall, this starts at FinishedSuccess. A pass with nothing to do
             // reports success.
             ReturnStatusType retEnum = ReturnStatusType.FinishedSuccess;
-            bool noncritical_failure_observed = false;
+            bool nonCriticalFailureObserved = false;
             try
             {
 
@@ -286,7 +286,7 @@ namespace IXVEVO.PDUObjects.CSI
                                                 }
 
                                                 m_logger.LogInfo("Error encountered processing install action in Non-Critical PDU.");
-                                                noncritical_failure_observed = true;
+                                                nonCriticalFailureObserved = true;
                                             }
                                             else //Pdu was successfully installed
                                             {
@@ -315,7 +315,7 @@ namespace IXVEVO.PDUObjects.CSI
                 retEnum = ReturnStatusType.FinishedFailError;
             }
 
-            if (noncritical_failure_observed)
+            if (nonCriticalFailureObserved)
                 retEnum = ReturnStatusType.FinishedFailWarning;
 
             m_logger.LogInfo("Returning (criticalInstall = "+criticalInstall+"): " + retEnum);
@@ -759,21 +759,21 @@ namespace IXVEVO.PDUObjects.CSI
             }
 
             //( shortcutName may be overwritten if we get a localized name).
-            string LinkName;
+            string linkName;
             // Look for the localized string - if not found, use the shortcutName in the XML.
             string shortcutNameLocalized = m_stringLookup.GetString(shortcutLocName);
 
             if (!string.IsNullOrEmpty(shortcutNameLocalized))
             {
-                LinkName = shortcutNameLocalized;
-                m_logger.LogInfo("Using localized string for shortcut name: " + LinkName);
+                linkName = shortcutNameLocalized;
+                m_logger.LogInfo("Using localized string for shortcut name: " + linkName);
             }
             else
             {
                 m_logger.LogWarning("Unable to retrieve a localized string for " + shortcutLocName + ", so using shortcutName: " + shortcutName);
-                LinkName = shortcutName;
+                linkName = shortcutName;
             }
-            LinkName = LinkName + ".lnk";
+            linkName = linkName + ".lnk";
 
             //Figure out the FolderPath based on shortcutDestination
             string folderPath = CreateShortcutFolderPath(shortcutDestination);
@@ -788,14 +788,14 @@ namespace IXVEVO.PDUObjects.CSI
             var levelsToSort = DetermineFolderLevel(shortcutDestination);
 
             //Call into the Shortcut object to handle the deletion
-            if (m_shortcut.DeleteShortcut(folderPath, LinkName, levelsToSort))
+            if (m_shortcut.DeleteShortcut(folderPath, linkName, levelsToSort))
             {
                 m_logger.LogInfo("Successfully deleted shortcut: FolderPath = " + folderPath + ", LinkName = "
-                                 + LinkName);
+                                 + linkName);
                 return ReturnStatusType.FinishedSuccess;
             }
 
-            m_logger.LogWarning("Delete shortcut failed: FolderPath = " + folderPath + ", LinkName = " + LinkName);
+            m_logger.LogWarning("Delete shortcut failed: FolderPath = " + folderPath + ", LinkName = " + linkName);
             // A failed delete is only logged. The action still succeeds.
             return ReturnStatusType.FinishedSuccess; //Don't fail the Install, just warn
         }
@@ -1245,7 +1245,7 @@ namespace IXVEVO.PDUObjects.CSI
         /// This launches a configured process. It can first rebuild the arguments from device-query
         /// values, and can fail the action on an unexpected exit code.
         /// </summary>
-        private ReturnStatusType HandleProcessStartAction(string path, string command, string arguments, bool waitForReturn, bool checkReturn, int expectedReturnValue, bool passInstallData, List<DevQueryCommandLineItem> CommandLineItemsList, string startDevQueryFailArgs)
+        private ReturnStatusType HandleProcessStartAction(string path, string command, string arguments, bool waitForReturn, bool checkReturn, int expectedReturnValue, bool passInstallData, List<DevQueryCommandLineItem> commandLineItemsList, string startDevQueryFailArgs)
         {
             ReturnStatusType retEnum = ReturnStatusType.FinishedSuccess; // Default to true.
 
@@ -1257,7 +1257,7 @@ namespace IXVEVO.PDUObjects.CSI
             m_logger.LogInfo("   command = " + command);
 
             //Process the Command Line Item List
-            if (CommandLineItemsList.IsNotNull() && CommandLineItemsList.Count > 0)
+            if (commandLineItemsList.IsNotNull() && commandLineItemsList.Count > 0)
             {
                 // Each read of DeviceData queries the device again, so the result is kept in a
                 // local variable and queried once per action.
@@ -1274,7 +1274,7 @@ namespace IXVEVO.PDUObjects.CSI
                     }
 
                     //Iterate through the commandLine items to create new command line
-                    foreach (DevQueryCommandLineItem commandLineItem in CommandLineItemsList)
+                    foreach (DevQueryCommandLineItem commandLineItem in commandLineItemsList)
                     {
                         switch (commandLineItem.DeviceQueryItemName)
                         {
